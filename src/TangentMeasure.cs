@@ -149,11 +149,11 @@ public class TangentMeasure : MonoBehaviour
 		float sum = 0, // s
 			  sum_l = 0, // sl
 			  sum_tangents = 0, // tl
-			  sum_tangents_len = 0, // tsl
+			  sum_tangents_err = 0, // tsl
 			  sum_clamped = 0, // tsl_c
 			  sum_clamped_err = 0, // error of tsl_c
-			  local_length = segment_length, // min_value of ds
-			  max_difference = 0; // max_value of ds
+			  min_distance = segment_length, // min_value of ds
+			  max_distance = 0; // max_value of ds
 
 		// Runs one extra pass (i == samples) so the final row shows the completed sums; that row's
 		// tangent values are zeroed below and it is kept out of the min/max spread.
@@ -185,10 +185,10 @@ public class TangentMeasure : MonoBehaviour
 			}
 			else
 			{
-				// local_length starts at the full segment length, so any real interval distance
+				// min_distance starts at the full segment length, so any real interval distance
 				// lowers it; MaxDiff is then the spread between the longest and shortest interval.
-				if (distance < local_length) local_length = distance;
-				if (distance > max_difference) max_difference = distance;
+				if (distance < min_distance) min_distance = distance;
+				if (distance > max_distance) max_distance = distance;
 			}
 
 			// Data Table
@@ -205,7 +205,7 @@ public class TangentMeasure : MonoBehaviour
 			// Add-up accumulators
 			sum += distance;
 			sum_tangents += tangent_length;
-			sum_tangents_len += Mathf.Abs(diff_local);
+			sum_tangents_err += Mathf.Abs(diff_local);
 			sum_clamped += tangent_corr_l;
 			sum_clamped_err += Mathf.Abs(diff_local_corr);
 		}
@@ -215,11 +215,11 @@ public class TangentMeasure : MonoBehaviour
 							   segment_length, tangent_sum, diff, sum_clamped, sum_clamped - segment_length);
 
 		header += string.Format("          MaxDiff: {0:0.000}                   Err: {1,6:0.000}                    Err: {2,6:0.000}\n", 
-								max_difference - local_length, sum_tangents_len, sum_clamped_err);
+								max_distance - min_distance, sum_tangents_err, sum_clamped_err);
 
 		// Divides by segment_length, so a zero-length segment gives infinite or NaN percentages.
 		header += string.Format("                                                ({0:0.0%})                         ({1:0.0%})\n\n",
-			sum_tangents_len / segment_length, sum_clamped_err / segment_length);
+			sum_tangents_err / segment_length, sum_clamped_err / segment_length);
 
 		// The summary lines need the totals from the loop, so they are built last and put in front
 		// of the table.
